@@ -305,3 +305,87 @@ public class StandMessage<T>
     /// </summary>
     public string timestamp { get { return _timestamp; } set { _timestamp = value; } }
 }
+
+/// <summary>
+/// The handle Module1 takes as Http*: InitHttp hands it back and ReleaseHttp frees nothing, so it
+/// holds no state.
+/// </summary>
+public struct Http
+{
+}
+
+//创建个人素材参数
+public struct PersonalMaterial
+{
+    private string _materialName;
+    private string _category;
+    private string _introduce;
+    private string _versionNo;
+    private string _fileKey;
+    private string _uploadId;
+    private string _thumbnail;
+
+    public string materialName { get { return _materialName; } set { _materialName = value; } }
+    public string category { get { return _category; } set { _category = value; } }
+    public string introduce { get { return _introduce; } set { _introduce = value; } }
+    public string versionNo { get { return _versionNo; } set { _versionNo = value; } }
+    public string fileKey { get { return _fileKey; } set { _fileKey = value; } }
+    public string uploadId { get { return _uploadId; } set { _uploadId = value; } }
+    public string thumbnail { get { return _thumbnail; } set { _thumbnail = value; } }
+}
+
+//确认个人素材参数
+public struct MaterialId
+{
+    private string _materialId;
+
+    public string materialId { get { return _materialId; } set { _materialId = value; } }
+}
+
+//分组列表参数
+public struct GroupParameter
+{
+    private string _folderName;
+    private string _pageNum;
+    private string _pageSize;
+    private string _orderBy;
+
+    public string folderName { get { return _folderName; } set { _folderName = value; } }
+    public string pageNum { get { return _pageNum; } set { _pageNum = value; } }
+    public string pageSize { get { return _pageSize; } set { _pageSize = value; } }
+    public string orderBy { get { return _orderBy; } set { _orderBy = value; } }
+}
+
+//创建分组参数
+public struct CreateGroupParameter
+{
+    private string _folderName;
+
+    public string folderName { get { return _folderName; } set { _folderName = value; } }
+}
+
+//创建文件参数
+public struct CreateFileParameter
+{
+    private string _fileName;
+    private string _fileKey;
+    private string _fileSize;
+    private string _fileType;
+    private string _folderId;
+    private string _uploadId;
+
+    public string fileName { get { return _fileName; } set { _fileName = value; } }
+    public string fileKey { get { return _fileKey; } set { _fileKey = value; } }
+    public string fileSize { get { return _fileSize; } set { _fileSize = value; } }
+    public string fileType { get { return _fileType; } set { _fileType = value; } }
+    public string folderId { get { return _folderId; } set { _folderId = value; } }
+    public string uploadId { get { return _uploadId; } set { _uploadId = value; } }
+}
+
+//确认文件上传参数
+public struct ConfirmUploadParameter
+{
+    private string _fileId;
+
+    public string fileId { get { return _fileId; } set { _fileId = value; } }
+}

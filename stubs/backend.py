@@ -27,6 +27,7 @@ class Refused(Exception):
 
 
 def new_id():
+    """Ids count up across folders, materials and files; a refused create takes none."""
     store["next_id"] += 1
     return str(store["next_id"] - 1)
 
@@ -92,7 +93,7 @@ def folder_list(form):
 
 
 def folder_create(form):
-    folder = {"id": new_id(), "folderName": required(form, "folderName")}
+    folder = {"folderName": required(form, "folderName"), "id": new_id()}
     store["folders"].append(folder)
     return folder
 
@@ -101,11 +102,11 @@ def material_create(form):
     category = required(form, "category")
     if not category.isdigit():
         raise Refused(400, "category must be a number")
-    material = {"id": new_id(), "materialName": required(form, "materialName"), "category": int(category),
+    material = {"materialName": required(form, "materialName"), "category": int(category),
                 "introduce": form.get("introduce", ""), "versionNo": form.get("versionNo", ""),
                 "fileKey": required(form, "fileKey"), "uploadId": required(form, "uploadId"),
                 "thumbnail": form.get("thumbnail", ""), "status": 0, "enable": True,
-                "createTime": time.strftime("%Y-%m-%d %H:%M:%S")}
+                "createTime": time.strftime("%Y-%m-%d %H:%M:%S"), "id": new_id()}
     store["materials"].append(material)
     return material
 
@@ -122,10 +123,10 @@ def material_confirm(form):
 
 def file_create(form):
     folder = find(store["folders"], "id", required(form, "folderId"), "folder")
-    record = {"id": new_id(), "fileName": required(form, "fileName"), "fileKey": required(form, "fileKey"),
+    record = {"fileName": required(form, "fileName"), "fileKey": required(form, "fileKey"),
               "fileSize": number(form, "fileSize", 0), "fileType": form.get("fileType", ""),
               "folderId": folder["id"], "uploadId": required(form, "uploadId"), "confirmed": False,
-              "createTime": time.strftime("%Y-%m-%d %H:%M:%S")}
+              "createTime": time.strftime("%Y-%m-%d %H:%M:%S"), "id": new_id()}
     store["files"].append(record)
     return record
 

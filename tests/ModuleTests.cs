@@ -188,6 +188,29 @@ public unsafe class ModuleTests : IClassFixture<StandIns>
     }
 
     [Fact]
+    public void CancelUploadPakStopsTheWorkerBeforeConfirmation() {
+        ListData group = CreateGroup("cancelled");
+        string pak = RandomFile("large.pak", 5000000);
+        System.Threading.Thread cancel = new System.Threading.Thread(() => {
+            fixed (Http* http = &_Handle) {
+                // Once the file record exists, the worker is uploading its parts.
+                while (Module1.GetFileList(http, Config.GetFileListUrl, FileKey(pak)).list.Count == 0) {
+                }
+            }
+            Module1.CancelUploadPak();
+        });
+        cancel.Start();
+        Assert.True(Module1.UploadPak(Native(pak), Native("large"), Native(group.id)));
+        Assert.Null(PakUploadPipline.UploadThread);
+
+        fixed (Http* http = &_Handle) {
+            List<byte[]> fields = new List<byte[]> { Module1.BuildFormField(http, "fileKey", FileKey(pak)) };
+            Assert.Contains("\"confirmed\": false", Module1.PostForm(http, Config.GetFileListUrl, Config.SessionId, fields));
+        }
+        Assert.False(File.Exists(Path.Combine(_StandIns.StorageRoot, Config.BucketNamePrivate, FileKey(pak))));
+    }
+
+    [Fact]
     public void PipelineStepsFailOnAMissingSdkFileGroupOrUploadAndOnARefusedRecord() {
         string zip = RandomFile("material.zip", 10);
         using (PersonalMaterialPipline pipeline = new PersonalMaterialPipline()) {

@@ -191,23 +191,25 @@ public unsafe class ModuleTests : IClassFixture<StandIns>
     public void CancelUploadPakStopsTheWorkerBeforeConfirmation() {
         ListData group = CreateGroup("cancelled");
         string pak = RandomFile("large.pak", 5000000);
+        string fileKey = FileKey(pak);
         System.Threading.Thread cancel = new System.Threading.Thread(() => {
             fixed (Http* http = &_Handle) {
                 // Once the file record exists, the worker is uploading its parts.
-                while (Module1.GetFileList(http, Config.GetFileListUrl, FileKey(pak)).list.Count == 0) {
+                while (Module1.GetFileList(http, Config.GetFileListUrl, fileKey).list.Count == 0) {
                 }
             }
             Module1.CancelUploadPak();
         });
+        cancel.IsBackground = true;
         cancel.Start();
         Assert.True(Module1.UploadPak(Native(pak), Native("large"), Native(group.id)));
         Assert.Null(PakUploadPipline.UploadThread);
 
         fixed (Http* http = &_Handle) {
-            List<byte[]> fields = new List<byte[]> { Module1.BuildFormField(http, "fileKey", FileKey(pak)) };
+            List<byte[]> fields = new List<byte[]> { Module1.BuildFormField(http, "fileKey", fileKey) };
             Assert.Contains("\"confirmed\": false", Module1.PostForm(http, Config.GetFileListUrl, Config.SessionId, fields));
         }
-        Assert.False(File.Exists(Path.Combine(_StandIns.StorageRoot, Config.BucketNamePrivate, FileKey(pak))));
+        Assert.False(File.Exists(Path.Combine(_StandIns.StorageRoot, Config.BucketNamePrivate, fileKey)));
     }
 
     [Fact]

@@ -26,7 +26,7 @@ internal static unsafe class Program
         bool done = true;
 
         if (command == "groups" && (args.Length == 1 || args.Length == 5)) {
-            object parameter = null;
+            ValueType parameter = null;
             if (args.Length == 5) {
                 GroupParameter groupParameter = new GroupParameter();
                 groupParameter.folderName = args[1];
@@ -35,7 +35,7 @@ internal static unsafe class Program
                 groupParameter.orderBy = args[4];
                 parameter = groupParameter;
             }
-            System.Collections.Generic.List<ListData> groups = Module1.GetGroupList(http, Config.GetGroupUrl, (ValueType)parameter);
+            System.Collections.Generic.List<ListData> groups = Module1.GetGroupList(http, Config.GetGroupUrl, parameter);
             done = groups != null;
             for (int i = 0; done && i < groups.Count; i++) {
                 Console.WriteLine("{0}\t{1}", groups[i].id, groups[i].folderName);

@@ -13,11 +13,10 @@ public unsafe class PersonalMaterialPipline : UploadPipline
     public bool UploadThumbnail(string ThumbnailFilePath) {
         try {
             using (FileStream stream = new FileStream(ThumbnailFilePath, FileMode.Open, FileAccess.Read)) {
-                string md5 = Module1.GetFileMd5(stream);
-                if (md5 == string.Empty) {
+                string key = KeyOf(stream);
+                if (key == null) {
                     return false;
                 }
-                string key = md5 + Path.GetExtension(ThumbnailFilePath);
                 ((dynamic)_OssClient).PutObject(Config.BucketNamePublic, key, stream);
                 _Thumbnail = key;
             }

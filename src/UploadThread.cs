@@ -87,8 +87,19 @@ public abstract unsafe class UploadPipline : IDisposable
     }
 
     /// <summary>
-    /// Opens the file and keys it by its MD5 in lowercase hex followed by its extension, for
-    /// example "0cc175b9c0f1b6a831c399e269772661.pak". Null when the file can't be read.
+    /// A file's object key: its MD5 in lowercase hex followed by its extension, for example
+    /// "0cc175b9c0f1b6a831c399e269772661.pak". Null when the MD5 can't be read.
+    /// </summary>
+    protected static string KeyOf(FileStream Stream) {
+        string md5 = Module1.GetFileMd5(Stream);
+        if (md5 == string.Empty) {
+            return null;
+        }
+        return md5 + Path.GetExtension(Stream.Name);
+    }
+
+    /// <summary>
+    /// Opens the file and keys it by KeyOf. Null when the file can't be read.
     /// </summary>
     public string SetMd5AndStream(string FilePath) {
         try {
@@ -97,11 +108,7 @@ public abstract unsafe class UploadPipline : IDisposable
             Console.WriteLine(string.Format("无法打开文件：{0}", ex.Message));
             return null;
         }
-        string md5 = Module1.GetFileMd5(_FileStream);
-        if (md5 == string.Empty) {
-            return null;
-        }
-        _FileKey = md5 + Path.GetExtension(FilePath);
+        _FileKey = KeyOf(_FileStream);
         return _FileKey;
     }
 

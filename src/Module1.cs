@@ -31,6 +31,10 @@ internal class Module1 {
 		} catch (System.Exception ex) {
 			error = ex;
 			System.Console.WriteLine(string.Format("无法获取MD5值：{0}", error.Message));
+		} finally {
+			if (provider != null) {
+				provider.Dispose();
+			}
 		}
 
 		// The stream is rewound even when hashing fails, so whoever reads it next, such as the
@@ -272,6 +276,18 @@ internal class Module1 {
 		} catch (System.Exception ex) {
 			error = ex;
 			System.Console.WriteLine(string.Format("请求数据出错：{0}", error.Message));
+		} finally {
+			if (requestStream != null) {
+				requestStream.Close();
+			}
+
+			if (reader != null) {
+				reader.Close();
+			}
+
+			if (response != null) {
+				response.Close();
+			}
 		}
 
 		return responseText;
@@ -654,8 +670,9 @@ internal class Module1 {
 	/// clears UploadThread.
 	/// </summary>
 	internal static void CancelUploadPak() {
-		if (PakUploadPipline.UploadThread != null) {
-			PakUploadPipline.UploadThread.Abort();
+		System.Threading.Thread thread = PakUploadPipline.UploadThread;
+		if (thread != null) {
+			thread.Abort();
 		}
 	}
 }

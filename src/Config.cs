@@ -12,7 +12,7 @@ public class Config
     /// it. Each URL is formatted once, so assigning HostUrl later leaves them unchanged. The
     /// UPLOAD_HOST_URL environment variable, when set, replaces the default address.
     /// </summary>
-    public static string HostUrl = System.Environment.GetEnvironmentVariable("UPLOAD_HOST_URL") ?? string.Format("http://203.0.113.10/craftsman-master");
+    public static string HostUrl = System.Environment.GetEnvironmentVariable("UPLOAD_HOST_URL") ?? "http://203.0.113.10/craftsman-master";
     public static string OSSTokenUrl = string.Format("{0}/auth/ossToken/get", HostUrl);
     public static string CreatePersonalMaterialUrl = string.Format("{0}/personalMaterial/create", HostUrl);
     public static string GetPersonalMaterialListUrl = string.Format("{0}/personalMaterial/read/list", HostUrl);

@@ -558,7 +558,7 @@ internal class Module1 {
 				System.Windows.Forms.MessageBox.Show(string.Format("错误：{0}", ex.Message));
 			}
 		} finally {
-			((System.IDisposable)pipeline).Dispose();
+			pipeline.Dispose();
 		}
 	}
 
@@ -630,7 +630,7 @@ internal class Module1 {
 				System.Windows.Forms.MessageBox.Show(string.Format("错误：{0}", error.Message));
 			}
 		} finally {
-			((System.IDisposable)pipeline).Dispose();
+			pipeline.Dispose();
 			// Clearing this releases the wait loop in UploadPak. It runs in finally so that the
 			// loop ends on success, on failure and on abort.
 			PakUploadPipline.UploadThread = null;

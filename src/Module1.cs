@@ -185,22 +185,13 @@ internal class Module1 {
 
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 	internal static unsafe bool ConfirmUpload(Http* http, string Url, System.ValueType TempConfirmUploadParameter) {
-		bool confirmed = false;
 		System.Collections.Generic.List<byte[]> fields = new System.Collections.Generic.List<byte[]>();
 
 		byte[] fileIdField = BuildFormField(http, "fileId", ((ConfirmUploadParameter)TempConfirmUploadParameter).fileId);
 		fields.Add(fileIdField);
 
-		bool result;
 		// The confirmation counts as successful only when the response code is exactly 1.
-		if (ParseJson.Parse<StandMessage<string>>(PostForm(http, Url, Config.SessionId, fields)).code != 1) {
-			result = confirmed;
-		} else {
-			result = true;
-		}
-
-		confirmed = result;
-		return confirmed;
+		return ParseJson.Parse<StandMessage<string>>(PostForm(http, Url, Config.SessionId, fields)).code == 1;
 	}
 
 	internal static unsafe string PostForm(Http* http, string Url, string Jsessionid, System.Collections.Generic.List<byte[]> BytesList) {
@@ -516,15 +507,7 @@ internal class Module1 {
 	internal static unsafe bool SetData(sbyte* OSSDllPath, sbyte* SessionId) {
 		Config.OSSDllPath = new string(OSSDllPath);
 		Config.SessionId = new string(SessionId);
-
-		int exists;
-		if (!System.IO.File.Exists(Config.OSSDllPath)) {
-			exists = 0;
-		} else {
-			exists = 1;
-		}
-
-		return exists != 0;
+		return System.IO.File.Exists(Config.OSSDllPath);
 	}
 
 	/// <summary>
@@ -589,15 +572,7 @@ internal class Module1 {
 	internal static unsafe bool SetData1(sbyte* OSSDllPath, sbyte* SessionId) {
 		Config.OSSDllPath = new string(OSSDllPath);
 		Config.SessionId = new string(SessionId);
-
-		int exists;
-		if (!System.IO.File.Exists(Config.OSSDllPath)) {
-			exists = 0;
-		} else {
-			exists = 1;
-		}
-
-		return exists != 0;
+		return System.IO.File.Exists(Config.OSSDllPath);
 	}
 
 	/// <summary>

@@ -4,12 +4,10 @@ internal class Module1 {
 		System.Text.StringBuilder builder;
 		byte[] hash;
 		string md5 = null;
-		System.Exception error;
 		System.Security.Cryptography.MD5 provider = null;
 
 		hash = null;
 		builder = null;
-		error = null;
 		// The result stays empty if anything below throws, so callers get an empty string, never
 		// null.
 		md5 = string.Empty;
@@ -29,8 +27,7 @@ internal class Module1 {
 
 			md5 = builder.ToString();
 		} catch (System.Exception ex) {
-			error = ex;
-			System.Console.WriteLine(string.Format("无法获取MD5值：{0}", error.Message));
+			System.Console.WriteLine(string.Format("无法获取MD5值：{0}", ex.Message));
 		} finally {
 			if (provider != null) {
 				provider.Dispose();
@@ -212,8 +209,6 @@ internal class Module1 {
 		response = null;
 		reader = null;
 
-		string dashes;
-		System.Exception error = null;
 		responseText = string.Empty;
 		try {
 			request = System.Net.WebRequest.Create(Url) as System.Net.HttpWebRequest;
@@ -230,20 +225,16 @@ internal class Module1 {
 			// when their parameter is null.
 			if (BytesList != null) {
 				System.Collections.Generic.List<byte[]>.Enumerator enumerator;
-				long ticks;
-				System.DateTime now = System.DateTime.Now;
-				ticks = now.Ticks;
 				// The boundary is the current tick count in hex. For example, ticks of 255 would
 				// give "FF", and a real tick count gives about 15 characters. It only has to
 				// differ from the field contents.
-				boundary = ticks.ToString("X");
+				boundary = System.DateTime.Now.Ticks.ToString("X");
 				request.ContentType = "multipart/form-data;charset=utf-8;boundary=" + boundary;
 				// This replaces the JSON Accept header set above whenever a form body is sent.
 				request.Accept = "*/*";
 				boundaryBytes = System.Text.Encoding.UTF8.GetBytes("--" + boundary + "\r\n");
-				dashes = "--";
 				// The closing delimiter is "--boundary--", with no trailing CRLF.
-				endBoundaryBytes = System.Text.Encoding.UTF8.GetBytes(dashes + boundary + dashes);
+				endBoundaryBytes = System.Text.Encoding.UTF8.GetBytes("--" + boundary + "--");
 				requestStream = request.GetRequestStream();
 				enumerator = BytesList.GetEnumerator();
 
@@ -265,8 +256,7 @@ internal class Module1 {
 			reader.Close();
 			response.Close();
 		} catch (System.Exception ex) {
-			error = ex;
-			System.Console.WriteLine(string.Format("请求数据出错：{0}", error.Message));
+			System.Console.WriteLine(string.Format("请求数据出错：{0}", ex.Message));
 		} finally {
 			if (requestStream != null) {
 				requestStream.Close();
@@ -299,11 +289,9 @@ internal class Module1 {
 	internal static unsafe OSSTokenData RequestOSSTokenData(Http* http, string Url, System.Collections.Generic.List<byte[]> BytesList) {
 		StandMessage<OSSTokenData> message;
 		OSSTokenData data;
-		System.Exception error;
 		string response = null;
 
 		message = null;
-		error = null;
 		data = null;
 		try {
 			response = PostForm(http, Url, Config.SessionId, BytesList);
@@ -314,8 +302,7 @@ internal class Module1 {
 				data = message.data;
 			}
 		} catch (System.Exception ex) {
-			error = ex;
-			System.Console.WriteLine(string.Format("解析数据出错：{0}", error.Message));
+			System.Console.WriteLine(string.Format("解析数据出错：{0}", ex.Message));
 		}
 
 		return data;
@@ -324,11 +311,9 @@ internal class Module1 {
 	internal static unsafe PersonalMaterialData RequestPersonalMaterialData(Http* http, string Url, System.Collections.Generic.List<byte[]> BytesList) {
 		StandMessage<PersonalMaterialData> message;
 		PersonalMaterialData data;
-		System.Exception error;
 		string response = null;
 
 		message = null;
-		error = null;
 		data = null;
 
 		try {
@@ -340,8 +325,7 @@ internal class Module1 {
 				data = message.data;
 			}
 		} catch (System.Exception ex) {
-			error = ex;
-			System.Console.WriteLine(string.Format("解析数据出错：{0}", error.Message));
+			System.Console.WriteLine(string.Format("解析数据出错：{0}", ex.Message));
 		}
 
 		return data;
@@ -350,11 +334,9 @@ internal class Module1 {
 	internal static unsafe ConfirmData RequestConfirmData(Http* http, string Url, System.Collections.Generic.List<byte[]> BytesList) {
 		StandMessage<ConfirmData> message;
 		ConfirmData data;
-		System.Exception error;
 		string response = null;
 
 		message = null;
-		error = null;
 		data = null;
 
 		try {
@@ -366,8 +348,7 @@ internal class Module1 {
 				data = message.data;
 			}
 		} catch (System.Exception ex) {
-			error = ex;
-			System.Console.WriteLine(string.Format("解析数据出错：{0}", error.Message));
+			System.Console.WriteLine(string.Format("解析数据出错：{0}", ex.Message));
 		}
 
 		return data;
@@ -376,11 +357,9 @@ internal class Module1 {
 	internal static unsafe PersonalMaterialListData<System.Collections.Generic.List<PersonalMaterialCurrentListData>> RequestPersonalMaterialListData(Http* http, string Url, System.Collections.Generic.List<byte[]> BytesList) {
 		StandMessage<PersonalMaterialListData<System.Collections.Generic.List<PersonalMaterialCurrentListData>>> message;
 		PersonalMaterialListData<System.Collections.Generic.List<PersonalMaterialCurrentListData>> data;
-		System.Exception error;
 		string response = null;
 
 		message = null;
-		error = null;
 		data = null;
 
 		try {
@@ -392,8 +371,7 @@ internal class Module1 {
 				data = message.data;
 			}
 		} catch (System.Exception ex) {
-			error = ex;
-			System.Console.WriteLine(string.Format("解析数据出错：{0}", error.Message));
+			System.Console.WriteLine(string.Format("解析数据出错：{0}", ex.Message));
 		}
 
 		return data;
@@ -402,11 +380,9 @@ internal class Module1 {
 	internal static unsafe GroupData<System.Collections.Generic.List<ListData>> RequestGroupData(Http* http, string Url, System.Collections.Generic.List<byte[]> BytesList) {
 		StandMessage<GroupData<System.Collections.Generic.List<ListData>>> message;
 		GroupData<System.Collections.Generic.List<ListData>> data;
-		System.Exception error;
 		string response = null;
 
 		message = null;
-		error = null;
 		data = null;
 
 		try {
@@ -418,8 +394,7 @@ internal class Module1 {
 				data = message.data;
 			}
 		} catch (System.Exception ex) {
-			error = ex;
-			System.Console.WriteLine(string.Format("解析数据出错：{0}", error.Message));
+			System.Console.WriteLine(string.Format("解析数据出错：{0}", ex.Message));
 		}
 
 		return data;
@@ -428,11 +403,9 @@ internal class Module1 {
 	internal static unsafe ListData RequestListData(Http* http, string Url, System.Collections.Generic.List<byte[]> BytesList) {
 		StandMessage<ListData> message;
 		ListData data;
-		System.Exception error;
 		string response = null;
 
 		message = null;
-		error = null;
 		data = null;
 
 		try {
@@ -444,8 +417,7 @@ internal class Module1 {
 				data = message.data;
 			}
 		} catch (System.Exception ex) {
-			error = ex;
-			System.Console.WriteLine(string.Format("解析数据出错：{0}", error.Message));
+			System.Console.WriteLine(string.Format("解析数据出错：{0}", ex.Message));
 		}
 
 		return data;
@@ -454,11 +426,9 @@ internal class Module1 {
 	internal static unsafe GroupData<System.Collections.Generic.List<FileListData>> RequestFileGroupData(Http* http, string Url, System.Collections.Generic.List<byte[]> BytesList) {
 		StandMessage<GroupData<System.Collections.Generic.List<FileListData>>> message;
 		GroupData<System.Collections.Generic.List<FileListData>> data;
-		System.Exception error;
 		string response = null;
 
 		message = null;
-		error = null;
 		data = null;
 
 		try {
@@ -470,8 +440,7 @@ internal class Module1 {
 				data = message.data;
 			}
 		} catch (System.Exception ex) {
-			error = ex;
-			System.Console.WriteLine(string.Format("解析数据出错：{0}", error.Message));
+			System.Console.WriteLine(string.Format("解析数据出错：{0}", ex.Message));
 		}
 
 		return data;
@@ -480,11 +449,9 @@ internal class Module1 {
 	internal static unsafe FileListData RequestFileListData(Http* http, string Url, System.Collections.Generic.List<byte[]> BytesList) {
 		StandMessage<FileListData> message;
 		FileListData data;
-		System.Exception error;
 		string response = null;
 
 		message = null;
-		error = null;
 		data = null;
 
 		try {
@@ -496,8 +463,7 @@ internal class Module1 {
 				data = message.data;
 			}
 		} catch (System.Exception ex) {
-			error = ex;
-			System.Console.WriteLine(string.Format("解析数据出错：{0}", error.Message));
+			System.Console.WriteLine(string.Format("解析数据出错：{0}", ex.Message));
 		}
 
 		return data;
@@ -582,7 +548,6 @@ internal class Module1 {
 	internal static void StartOSSUploadPak(object Parameter) {
 		PakUploadPipline pipeline;
 		string[] parameters;
-		System.Exception error = null;
 		
 		parameters = (string[])Parameter;
 		pipeline = new PakUploadPipline();
@@ -601,8 +566,7 @@ internal class Module1 {
 					System.Windows.Forms.MessageBox.Show(string.Format("错误：{0}", -204));
 				}
 			} catch (System.Exception ex) {
-				error = ex;
-				System.Windows.Forms.MessageBox.Show(string.Format("错误：{0}", error.Message));
+				System.Windows.Forms.MessageBox.Show(string.Format("错误：{0}", ex.Message));
 			}
 		} finally {
 			pipeline.Dispose();
@@ -615,7 +579,6 @@ internal class Module1 {
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 	internal static unsafe bool UploadPak(sbyte* PakFilePath, sbyte* PakName, sbyte* GroupId) {
 		string[] parameters = null;
-		System.Exception error = null;
 
 		try {
 		    PakUploadPipline.UploadThread = new System.Threading.Thread(new System.Threading.ParameterizedThreadStart(StartOSSUploadPak));
@@ -631,8 +594,7 @@ internal class Module1 {
 			while (PakUploadPipline.UploadThread != null) {
 			}
 		} catch (System.Exception ex) {
-			error = ex;
-			System.Windows.Forms.MessageBox.Show(string.Format("错误：{0}", error.Message));
+			System.Windows.Forms.MessageBox.Show(string.Format("错误：{0}", ex.Message));
 			return false;
 		}
 

@@ -142,11 +142,11 @@ public class PersonalMaterialCurrentListData
 }
 
 /// <summary>
-/// Paged-list envelope; TT is the type read from the list key, for example
+/// Paged-list envelope; T is the type read from the list key, for example
 /// PersonalMaterialCurrentListData[]. The paging counters are only stored; nothing here checks them
 /// against each other or against the length of list.
 /// </summary>
-public class PersonalMaterialListData<TT>
+public class PersonalMaterialListData<T>
 {
     private int _pageNum;
     private int _pageSize;
@@ -156,7 +156,7 @@ public class PersonalMaterialListData<TT>
     private int _endRow;
     private int _total;
     private int _pages;
-    private TT _list;
+    private T _list;
     private int _firstPage;
     private int _prePage;
     private int _nextPage;
@@ -178,7 +178,7 @@ public class PersonalMaterialListData<TT>
     public int endRow { get { return _endRow; } set { _endRow = value; } }
     public int total { get { return _total; } set { _total = value; } }
     public int pages { get { return _pages; } set { _pages = value; } }
-    public TT list { get { return _list; } set { _list = value; } }
+    public T list { get { return _list; } set { _list = value; } }
     public int firstPage { get { return _firstPage; } set { _firstPage = value; } }
     public int prePage { get { return _prePage; } set { _prePage = value; } }
     public int nextPage { get { return _nextPage; } set { _nextPage = value; } }
@@ -234,10 +234,9 @@ public class FileListData
 }
 
 /// <summary>
-/// Same members and keys as PersonalMaterialListData; only the type parameter name differs, so
-/// either can read the same paged reply.
+/// Same members and keys as PersonalMaterialListData, so either can read the same paged reply.
 /// </summary>
-public class GroupData<TTT>
+public class GroupData<T>
 {
     private int _pageNum;
     private int _pageSize;
@@ -247,7 +246,7 @@ public class GroupData<TTT>
     private int _endRow;
     private int _total;
     private int _pages;
-    private TTT _list;
+    private T _list;
     private int _firstPage;
     private int _prePage;
     private int _nextPage;
@@ -266,7 +265,7 @@ public class GroupData<TTT>
     public int endRow { get { return _endRow; } set { _endRow = value; } }
     public int total { get { return _total; } set { _total = value; } }
     public int pages { get { return _pages; } set { _pages = value; } }
-    public TTT list { get { return _list; } set { _list = value; } }
+    public T list { get { return _list; } set { _list = value; } }
     public int firstPage { get { return _firstPage; } set { _firstPage = value; } }
     public int prePage { get { return _prePage; } set { _prePage = value; } }
     public int nextPage { get { return _nextPage; } set { _nextPage = value; } }

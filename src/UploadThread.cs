@@ -13,7 +13,7 @@ public class UploadPartData
     private string _Key;
     private FileStream _FileStream;
     private int _TempSize;
-    private int _i;
+    private int _PartIndex;
     private int _PartCount;
     private List<Object> _PartETags;
     private int _PerPartSize;
@@ -30,7 +30,7 @@ public class UploadPartData
     public string Key { get { return _Key; } set { _Key = value; } }
     public FileStream FileStream { get { return _FileStream; } set { _FileStream = value; } }
     public int TempSize { get { return _TempSize; } set { _TempSize = value; } }
-    public int i { get { return _i; } set { _i = value; } }
+    public int PartIndex { get { return _PartIndex; } set { _PartIndex = value; } }
     public int PartCount { get { return _PartCount; } set { _PartCount = value; } }
     /// <summary>
     /// Entries are untyped, so nothing here checks what is added.
@@ -143,7 +143,7 @@ public abstract unsafe class UploadPipline : IDisposable
                 data.PartCount = partCount;
                 data.PerPartSize = Config.PerPartSize;
                 data.FileSize = fileSize;
-                data.i = i;
+                data.PartIndex = i;
                 data.SkipBytes = i * Config.PerPartSize;
                 data.TempSize = Math.Min(Config.PerPartSize, fileSize - data.SkipBytes);
 
@@ -151,7 +151,7 @@ public abstract unsafe class UploadPipline : IDisposable
                 data.FileStream.Seek(data.SkipBytes, SeekOrigin.Begin);
                 request.InputStream = data.FileStream;
                 request.PartSize = (long)data.TempSize;
-                request.PartNumber = data.i + 1;
+                request.PartNumber = data.PartIndex + 1;
                 data.PartETags.Add(((dynamic)data.CurrentOssClient).UploadPart(request).PartETag);
             }
 

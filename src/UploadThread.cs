@@ -150,7 +150,7 @@ public abstract unsafe class UploadPipline : IDisposable
                 dynamic request = Activator.CreateInstance(data.OSSAssembly.GetType("Aliyun.OSS.UploadPartRequest", true), data.BucketName, data.Key, _UploadId);
                 data.FileStream.Seek(data.SkipBytes, SeekOrigin.Begin);
                 request.InputStream = data.FileStream;
-                request.PartSize = (long)data.TempSize;
+                request.PartSize = data.TempSize;
                 request.PartNumber = data.PartIndex + 1;
                 data.PartETags.Add(((dynamic)data.CurrentOssClient).UploadPart(request).PartETag);
             }

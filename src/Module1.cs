@@ -253,8 +253,6 @@ internal class Module1 {
 			response = request.GetResponse();
 			reader = new System.IO.StreamReader(response.GetResponseStream(), System.Text.Encoding.UTF8);
 			responseText = reader.ReadToEnd();
-			reader.Close();
-			response.Close();
 		} catch (System.Exception ex) {
 			System.Console.WriteLine(string.Format("请求数据出错：{0}", ex.Message));
 		} finally {
